@@ -1,0 +1,121 @@
+using System;
+using System.Drawing;
+
+namespace Assemblies.General
+{
+	/// <summary>
+	/// Summary description for GraphicsHelpers.
+	/// </summary>
+	public partial class GraphicsHelpers
+	{
+		/// <summary>
+		/// Measures against a screen Graphics, so no control is needed; results are in screen
+		/// device units.
+		/// </summary>
+		public static SizeF MeasureString( string MeasureString, Font Font )
+		{
+			System.Drawing.Graphics pCreatingScreenGraphics = null;
+			IntPtr intPtrNull = new System.IntPtr(0); // NULL for whole screen
+			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( intPtrNull );
+			System.Drawing.SizeF size = pCreatingScreenGraphics.MeasureString( MeasureString, Font );
+			return size;
+		}
+		/// <summary>
+		/// flSize is in points, as for any Font built from a name and size.
+		/// </summary>
+		public static SizeF MeasureString( string MeasureString, string FontName, float flSize )
+		{
+			Font pFontBold = null;
+			System.Drawing.Graphics pCreatingScreenGraphics = null;
+			pFontBold = null;
+			IntPtr intPtrNull = new System.IntPtr(0); // NULL for whole screen
+			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( intPtrNull );
+			pFontBold = new Font( FontName, flSize );
+			System.Drawing.SizeF size = pCreatingScreenGraphics.MeasureString( MeasureString, pFontBold );
+			return size;
+		}
+		/// <summary>
+		/// nX and nY give the top-left corner of the text.
+		/// </summary>
+		public static void DrawString( 
+			Graphics	pGraphics, 
+			string 		psString, 
+			string 		psFont, 
+			float 		flSize, 
+			int 		nX,
+			int 		nY,
+			Color  		colour )
+		{
+			Brush   	pBrush;
+			Font    	pFontBold;
+			pFontBold 	= null;
+			pBrush 		= null;
+			pFontBold   = new Font( psFont, flSize );
+			Color		colourWork = colour;
+			pBrush	    = new SolidBrush( colourWork );
+			PointF 		point;
+			point 		= new PointF( (float)nX, (float)nY );
+			pGraphics.DrawString( psString, pFontBold, pBrush, point );
+		}
+		/// <summary>
+		/// Draws in black.
+		/// </summary>
+		public static void DrawString( 
+			Graphics	pGraphics, 
+			string 		psString, 
+			string 		psFont, 
+			float 		flSize,
+			int 		nX,
+			int 		nY )
+		{
+			Color colour		= System.Drawing.Color.Black;
+			Color colourWork 	= colour;
+			DrawString( pGraphics, psString, psFont, flSize, nX, nY, colourWork );
+		}
+		/// <summary>
+		/// Draws a bevel: top and left in pHighlight, right and bottom in pLolight. Lines sit on
+		/// Right and Bottom, one pixel past the last inside pixel: (10,10,20,5) draws edges at x 10
+		/// and 30, y 10 and 15.
+		/// </summary>
+		public static void DrawRectangle(
+			Graphics	pGraphics, 
+			Pen 		pHighlight, 
+			Pen 		pLolight,
+			Rectangle   rectangle )
+		{
+			Point a,b,c,d;
+			// Top
+			a 			= new System.Drawing.Point( rectangle.Right, 	rectangle.Top );
+			b 			= new System.Drawing.Point( rectangle.Left, 	rectangle.Top );
+			pGraphics.DrawLine( pHighlight, b, a );
+			// Right
+			c 			= new System.Drawing.Point( rectangle.Right, 	rectangle.Bottom );
+			d 			= new System.Drawing.Point( rectangle.Right, 	rectangle.Top );
+			pGraphics.DrawLine( pLolight, d, c );
+			// Bottom	
+			a 			= new System.Drawing.Point( rectangle.Left,		rectangle.Bottom );
+			b 			= new System.Drawing.Point( rectangle.Right, 	rectangle.Bottom );
+			pGraphics.DrawLine( pLolight, b, a );
+			// Left
+			c 			= new System.Drawing.Point( rectangle.Left,		rectangle.Top );
+			// Drawn last, so the bottom-left corner takes the highlight colour.
+			d 			= new System.Drawing.Point( rectangle.Left,		rectangle.Bottom );
+			pGraphics.DrawLine( pHighlight, d, c );
+		}
+		/// <summary>
+		/// Splits the points into coordinates for the overload taking four integers.
+		/// </summary>
+		public static void DrawXorLine( 
+			Graphics	pGraphics,
+			Color		colour,
+			Point		pointStart,
+			Point		pointEnd )
+		{
+			Color colourWork = colour;
+			DrawXorLine( pGraphics, colourWork, pointStart.X, pointStart.Y, pointEnd.X, pointEnd.Y );
+		}
+		private GraphicsHelpers()
+		{
+		}
+	}
+}

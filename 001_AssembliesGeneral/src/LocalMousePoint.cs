@@ -1,0 +1,21 @@
+using System.Windows.Forms;
+
+namespace Assemblies.General
+{
+	/// <summary>
+	/// Summary description for LocalMousePoint.
+	/// </summary>
+	public class LocalMousePoint : Assemblies.General.PointBase
+	{
+		/// <summary>
+		/// Current cursor position in pControl's client coordinates; it may lie outside the
+		/// control.
+		/// </summary>
+		public static System.Drawing.Point Get( System.Windows.Forms.Control pControl )
+		{
+			System.Drawing.Point pointWork = Cursor.Position;
+			System.Drawing.Point point = pControl.PointToClient( pointWork );
+			return point;
+		}
+	}
+}
