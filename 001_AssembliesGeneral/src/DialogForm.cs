@@ -8,6 +8,10 @@ namespace Assemblies.General
 	/// </summary>
 	public partial class DialogForm : System.Windows.Forms.Form
 	{
+		public DialogForm()
+		{
+			m_nButtonSeperation = 6;
+		}
 		public void InitialiseDialogForm( FlatStyle styleButtons )
 		{
 			InitialiseControls();
@@ -17,6 +21,17 @@ namespace Assemblies.General
 		{
 			InitialiseControls();
 			PositionControls( System.Windows.Forms.FlatStyle.System );
+		}
+		private void InitialiseControls()
+		{
+			m_pbuttonOk 						= new Button();
+			m_pbuttonOk.Text 					= "OK";
+			m_pbuttonOk.DialogResult 			= DialogResult.OK;
+			m_pbuttonCancel 					= new Button();
+			m_pbuttonCancel.Text 				= "Cancel";
+			m_pbuttonCancel.DialogResult 		= DialogResult.Cancel;
+			this.AcceptButton 					= m_pbuttonOk;
+			this.CancelButton 					= m_pbuttonCancel;
 		}
 		private void PositionControls( FlatStyle styleButtons )
 		{

@@ -1,6 +1,17 @@
 using System;
+using System.Runtime.InteropServices;
 namespace Assemblies.General
 {
+	/// <summary>
+	/// The Win32 POINT structure.
+	/// </summary>
+	[StructLayout( LayoutKind.Sequential )]
+	public struct tagPOINT
+	{
+		public int x;
+		public int y;
+	}
+
 	/// <summary>
 	/// DragLine is a simple and easy to use control for stretching dotted vertical
 	/// or horizontal lines over a Control.
@@ -14,6 +25,20 @@ namespace Assemblies.General
 		public DragLine()
 		{
 			Reset();
+		}
+
+		/// <summary>
+		/// Puts the drag state back at rest: no handles, both points zero, not dragging.
+		/// </summary>
+		private void Reset()
+		{
+			m_hWndControl	= IntPtr.Zero;
+			m_hDC			= IntPtr.Zero;
+			m_hPen			= IntPtr.Zero;
+			m_hOldPen		= IntPtr.Zero;
+			m_pointStart	= new tagPOINT();
+			m_pointEnd		= new tagPOINT();
+			m_fDragging		= false;
 		}
 
 		/// <summary>

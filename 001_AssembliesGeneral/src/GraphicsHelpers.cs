@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 
 namespace Assemblies.General
 {
@@ -114,6 +115,43 @@ namespace Assemblies.General
 			Color colourWork = colour;
 			DrawXorLine( pGraphics, colourWork, pointStart.X, pointStart.Y, pointEnd.X, pointEnd.Y );
 		}
+		/// <summary>
+		/// Draws from the start to the end point with the XOR raster operation on the device context
+		/// of pGraphics, so drawing the same line twice removes it again. Needs Windows' gdi32.
+		/// </summary>
+		public static void DrawXorLine( 
+			Graphics	pGraphics,
+			Color		colour,
+			int			nStartX,
+			int			nStartY,
+			int			nEndX,
+			int			nEndY )
+		{
+			IntPtr hDC			= pGraphics.GetHdc();
+			IntPtr hPen			= CreatePen( PS_SOLID, 1, ColorTranslator.ToWin32( colour ) );
+			IntPtr hOldPen		= SelectObject( hDC, hPen );
+			int nOldMode		= SetROP2( hDC, R2_XORPEN );
+			MoveToEx( hDC, nStartX, nStartY, IntPtr.Zero );
+			LineTo( hDC, nEndX, nEndY );
+			SetROP2( hDC, nOldMode );
+			SelectObject( hDC, hOldPen );
+			DeleteObject( hPen );
+			pGraphics.ReleaseHdc( hDC );
+		}
+		private const int PS_SOLID = 0;
+		private const int R2_XORPEN = 7;
+		[DllImport( "gdi32.dll" )]
+		private static extern IntPtr CreatePen( int nPenStyle, int nWidth, int nColour );
+		[DllImport( "gdi32.dll" )]
+		private static extern IntPtr SelectObject( IntPtr hDC, IntPtr hObject );
+		[DllImport( "gdi32.dll" )]
+		private static extern int SetROP2( IntPtr hDC, int nDrawMode );
+		[DllImport( "gdi32.dll" )]
+		private static extern bool MoveToEx( IntPtr hDC, int nX, int nY, IntPtr pPoint );
+		[DllImport( "gdi32.dll" )]
+		private static extern bool LineTo( IntPtr hDC, int nX, int nY );
+		[DllImport( "gdi32.dll" )]
+		private static extern bool DeleteObject( IntPtr hObject );
 		private GraphicsHelpers()
 		{
 		}
