@@ -126,19 +126,18 @@ namespace Assemblies.General
 		{
 			int nIndex = 0;
 			string sFile = null;
-			// Rewrites the caller's array in place, keeping only the part after the last '\\' in
-			// each entry.
+			// Rewrites the caller's array in place, keeping only the part after the last directory
+			// separator in each entry.
 			for (nIndex = 0; nIndex < psFiles.Length; nIndex++)
 			{
 				sFile = (psFiles[nIndex] as string);
-				psFiles[nIndex] = FileNameHelpers.GetFileName(sFile);
+				psFiles[nIndex] = Path.GetFileName(sFile);
 			}
 		}
 
 		/// <summary>
-		/// GetFileInfo returns the FileInfo object for psPath. IF psPath does not exist,
-		/// GetFileInfo() returns null. This allows files to be checked for existence
-		/// using try / catch.
+		/// GetFileInfo returns the FileInfo object for psPath. IF psPath names neither a file
+		/// nor a directory, GetFileInfo() returns null.
 		/// </summary>
 		private static FileInfo GetFileInfo(string psPath)
 		{
@@ -154,6 +153,8 @@ namespace Assemblies.General
 				return null;
 			}
 
+			if (!pFileInfo.Exists && !Directory.Exists(psPath))
+				return null;
 			pReturnValue = pFileInfo;
 
 			return pReturnValue;

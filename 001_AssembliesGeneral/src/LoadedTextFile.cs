@@ -1,4 +1,5 @@
 using System.Collections;
+using System.IO;
 
 namespace Assemblies.General
 {
@@ -8,6 +9,18 @@ namespace Assemblies.General
 	public class LoadedTextFile
 		: Assemblies.General.LoadedClass
 	{
+		public LoadedTextFile()
+		{
+			m_apsLines = new ArrayList();
+		}
+		/// <summary>
+		/// Reads the lines of psPath; a file that cannot be read throws and leaves Loaded false.
+		/// </summary>
+		public void Load( string psPath )
+		{
+			m_apsLines = new ArrayList( File.ReadAllLines( psPath ) );
+			m_fLoaded = true;
+		}
 		/// <summary>
 		/// Other .NET languages see this indexer as a property named Line. An index out of range
 		/// throws.

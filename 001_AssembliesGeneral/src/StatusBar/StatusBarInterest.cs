@@ -36,6 +36,10 @@ namespace Assemblies.General.StatusBar
 
 	public class InterestStatusBar : System.Windows.Forms.StatusBar
 	{
+		public InterestStatusBar()
+		{
+			StatusBarInterest.Message += new StatusBarInterest.SetMessageHandler(this.OnSetMessage);
+		}
 		private void OnSetMessage(string psString)
 		{
 	   		this.Text = psString;	
