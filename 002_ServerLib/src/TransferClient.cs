@@ -286,7 +286,7 @@ namespace ServerLib
 						return false;
 					Data.GNode node = (Data.GNode)downloadNodes[0];
 
-					string sPath = node.Path.Substring( 0,  node.Path.LastIndexOf("\\") );
+					string sPath = node.Path.Substring( 0,  node.Path.LastIndexOf(Path.DirectorySeparatorChar) );
 					if( !Directory.Exists( sPath ))
 						Directory.CreateDirectory( sPath );
 					ftpClient.Download( node.Identifier, node.Path );

@@ -196,7 +196,7 @@ namespace ServerLib
 				{
 					// find DOBACKUP_STORE_(username) directories and delete those which are no longer user partners
 
-					username = directory.Substring(directory.LastIndexOf("\\")+1);
+					username = directory.Substring(directory.LastIndexOf(Path.DirectorySeparatorChar)+1);
 					if( username.StartsWith( "DOBACKUP_STORE_" ) )
 					{
 						isActivePartner = true;
