@@ -72,10 +72,15 @@ namespace Tests.ServerLib
 		void Transfer( TransferEngine pEngine, ArrayList paNodes )
 		{
 			Assert.True( pEngine.StartTransfer( paNodes ) );
-			Assert.True( m_pListener.Complete.WaitOne( 30000 ), string.Join( "|", m_pListener.Messages.ToArray() ) );
+			if( !m_pListener.Complete.WaitOne( 30000 ) )
+			{
+				// A failed transfer would retry for 20 minutes: stop the engine first.
+				pEngine.Close();
+				Assert.Fail( string.Join( "|", m_pListener.Messages.ToArray() ) );
+			}
 		}
 
-		TransferEngine BackUp( string sToc )
+		TransferEngine BackUp()
 		{
 			var pEngine = new TransferEngine( m_pListener, "alice", "secret" );
 			pEngine.IsModified = true;
@@ -87,7 +92,7 @@ namespace Tests.ServerLib
 		public void BacksUpTheTocAndItsFilesEncryptedToThePartner()
 		{
 			string sToc = WriteToc( Entry( "notes", "plain notes" ), Entry( "diary", "dear diary" ) );
-			var pEngine = BackUp( sToc );
+			var pEngine = BackUp();
 			try
 			{
 				Assert.Equal( 1, pEngine.AssociatedClients );
@@ -105,8 +110,8 @@ namespace Tests.ServerLib
 		[Fact]
 		public void ReportsMissingFilesSkipsEmptyOnesAndSendsTheRest()
 		{
-			var pEngine = BackUp( WriteToc( "<gone Path=\"" + m_sDir + "gone.txt\" Size=\"4\" />",
-				Entry( "empty", "" ), Entry( "notes", "plain notes" ) ) );
+			WriteToc( "<gone Path=\"" + m_sDir + "gone.txt\" Size=\"4\" />", Entry( "empty", "" ), Entry( "notes", "plain notes" ) );
+			var pEngine = BackUp();
 			pEngine.Close();
 			Assert.Contains( m_pListener.Messages.ToArray(), m => ( (string)m ).StartsWith( "File not found: " ) && ( (string)m ).EndsWith( "gone.txt" ) );
 			Assert.False( File.Exists( Store( "empty" ) ) );
@@ -116,7 +121,8 @@ namespace Tests.ServerLib
 		[Fact]
 		public void DeletesFromThePartnerWhatLeftTheToc()
 		{
-			var pEngine = BackUp( WriteToc( Entry( "notes", "plain notes" ), Entry( "diary", "dear diary" ) ) );
+			WriteToc( Entry( "notes", "plain notes" ), Entry( "diary", "dear diary" ) );
+			var pEngine = BackUp();
 			try
 			{
 				WriteToc( Entry( "diary", "dear diary" ) );
@@ -135,7 +141,7 @@ namespace Tests.ServerLib
 		public void FetchesTheTocBackAndRestoresFilesIntoNewFolders()
 		{
 			string sToc = WriteToc( Entry( "notes", "plain notes" ), Entry( "diary", "dear diary" ) );
-			var pEngine = BackUp( sToc );
+			var pEngine = BackUp();
 			try
 			{
 				File.Delete( m_sDir + "alice.xml" );
