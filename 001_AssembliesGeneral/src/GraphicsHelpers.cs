@@ -19,6 +19,7 @@ namespace Assemblies.General
 			IntPtr intPtrNull = new System.IntPtr(0); // NULL for whole screen
 			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( intPtrNull );
 			System.Drawing.SizeF size = pCreatingScreenGraphics.MeasureString( MeasureString, Font );
+			pCreatingScreenGraphics.Dispose();
 			return size;
 		}
 		/// <summary>
@@ -33,6 +34,8 @@ namespace Assemblies.General
 			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( intPtrNull );
 			pFontBold = new Font( FontName, flSize );
 			System.Drawing.SizeF size = pCreatingScreenGraphics.MeasureString( MeasureString, pFontBold );
+			pFontBold.Dispose();
+			pCreatingScreenGraphics.Dispose();
 			return size;
 		}
 		/// <summary>
@@ -57,6 +60,8 @@ namespace Assemblies.General
 			PointF 		point;
 			point 		= new PointF( (float)nX, (float)nY );
 			pGraphics.DrawString( psString, pFontBold, pBrush, point );
+			pBrush.Dispose();
+			pFontBold.Dispose();
 		}
 		/// <summary>
 		/// Draws in black.

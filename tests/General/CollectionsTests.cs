@@ -17,6 +17,9 @@ namespace Tests.General
 			Assert.Null( pTable.Lookup( "z" ) );
 			pTable.Set( "a", 3 );
 			Assert.Equal( 3, pTable.Lookup( "a" ) );
+			Assert.Null( pTable.Lookup( 1 ) );
+			pTable.Set( "c", 3 );
+			Assert.Null( pTable.Lookup( "a" ) );
 			Assert.Equal( 2, pTable.KeysTo.Count );
 		}
 

@@ -28,11 +28,17 @@ namespace Assemblies.General.Collections
 		public void Set(object object1, object object2)
 		{
 			// Removing first lets a key be re-mapped, where Hashtable.Add would throw on a
-			// duplicate.
+			// duplicate. The old partner's reverse entry goes with it.
 			if (m_pmapTo.Contains(object1))
+			{
+				m_pmapFrom.Remove(m_pmapTo[object1]);
 				m_pmapTo.Remove(object1);
+			}
 			if (m_pmapFrom.Contains(object2))
+			{
+				m_pmapTo.Remove(m_pmapFrom[object2]);
 				m_pmapFrom.Remove(object2);
+			}
 
 			m_pmapTo.Add(object1, object2);
 			m_pmapFrom.Add(object2, object1);

@@ -30,7 +30,10 @@ namespace Assemblies.General.Collections
 			m_pasStrings = null;
 			m_anIntegers = null;
 			// Hashtable.Add throws ArgumentException on a key that is already present, so neither
-			// a string nor an integer can be set twice.
+			// a string nor an integer can be set twice. The integer is checked first, so a refused
+			// Set changes neither map.
+			if (m_phashtableIntegerToString.Contains(nValue))
+				throw new ArgumentException("Item has already been added.", "nValue");
 			m_phashtableStringToInteger.Add(psString, nValue);
 			m_phashtableIntegerToString.Add(nValue, psString);
 		}
@@ -45,6 +48,8 @@ namespace Assemblies.General.Collections
 
 			m_pasStrings = null;
 			m_anIntegers = null;
+			if (!m_phashtableIntegerToString.Contains(nValue))
+				return;
 			sString = (string)(m_phashtableIntegerToString[nValue]);
 			m_phashtableStringToInteger.Remove(sString);
 			m_phashtableIntegerToString.Remove(nValue);
@@ -59,6 +64,8 @@ namespace Assemblies.General.Collections
 			Int32 nValue;
 			m_pasStrings = null;
 			m_anIntegers = null;
+			if (!m_phashtableStringToInteger.Contains(psString))
+				return;
 			nValue = (Int32)m_phashtableStringToInteger[psString];
 			m_phashtableStringToInteger.Remove(psString);
 			m_phashtableIntegerToString.Remove(nValue);
