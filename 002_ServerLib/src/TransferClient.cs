@@ -50,7 +50,7 @@ namespace ServerLib
 			this.localPassword = localPassword;
 			this.remoteUser = remoteUser;
 			this.clientListener = clientListener;
-			bRunning = true;
+			bRunning = false;
 			bSyncronized = false;
 		}
 
@@ -78,6 +78,10 @@ namespace ServerLib
 				catch(Exception e)
 				{
 					e.ToString();
+					// Before a first backup the partner holds no table of contents, which a transfer
+					// allows; a fetch that replaces the local one fails without it.
+					if( bSaveAsLocal )
+						return false;
 				}
 				finally
 				{
@@ -101,7 +105,9 @@ namespace ServerLib
 		{
 			bRunning = true;
 			this.downloadNodes = downloadNodes;
-			return TransferItems();
+			bool bResult = TransferItems();
+			bRunning = false;
+			return bResult;
 		}
 
 		public void StopTransfer()
@@ -127,6 +133,7 @@ namespace ServerLib
 			catch(Exception e)
 			{
 				e.ToString();
+				throw;
 			}
 			finally
 			{
@@ -315,6 +322,8 @@ namespace ServerLib
 			}
 			catch(Exception )
 			{
+				clientListener.StepFiletransferStatus("Disconnected");
+				return false;
 			}
 			
 			try

@@ -133,7 +133,7 @@ namespace ServerLib
 
 			if( pairedUsersDS == null || pairedUsersDS.sp_GetUserPairs.Count == 0 )
 			{
-				transferClients.Clear();
+				transferClients = new ArrayList();
 				// setup a timer to retry later, so the pairing is picked up once partners become available
 				TimerCallback tc = new TimerCallback( TimerCheckUserPairs );
 				// This is a one-shot timer because its period is Timeout.Infinite. It fires once
@@ -170,9 +170,11 @@ namespace ServerLib
 			{
 				if( tc.RemoteUser == username )
 				{
-					// The method returns immediately after Remove, because changing the ArrayList
-					// would invalidate the enumerator of the foreach.
-					transferClients.Remove( tc );
+					// The list is replaced, not changed, so an enumeration in progress, such as the
+					// worker's, goes on over the old one.
+					ArrayList clients = new ArrayList( transferClients );
+					clients.Remove( tc );
+					transferClients = clients;
 					return;
 				}
 			}
@@ -267,6 +269,8 @@ namespace ServerLib
 		public void Close()
 		{
 			bRunning = false;
+			if( timer != null )
+				timer.Dispose();
 			foreach( TransferClient tc in transferClients )
 			{
 				tc.StopTransfer();
@@ -297,7 +301,9 @@ namespace ServerLib
 			}
 
 			tfr = new TransferClient( clientListener, localUser, localPassword, remoteUser);
-			transferClients.Add( tfr );
+			ArrayList clients = new ArrayList( transferClients );
+			clients.Add( tfr );
+			transferClients = clients;
 			return tfr;
 		}
 
@@ -342,22 +348,30 @@ namespace ServerLib
 					{
 						isFinished = true;
 
-						foreach( TransferClient tc in transferClients )
+						// A pass that throws counts as failed, so the worker waits and tries again.
+						try
 						{
-							if( ! tc.IsSyncronized || downloadNodes.Count > 0 )
+							foreach( TransferClient tc in transferClients )
 							{
-								if( bRunning )
+								if( ! tc.IsSyncronized || downloadNodes.Count > 0 )
 								{
-									if( ! tc.StartTransfer( downloadNodes ) )
+									if( bRunning )
 									{
-										isFinished = false;
-									}
-									else
-									{
-										clientListener.SetSyncronizedClients( transferClients.Count, GetNumberOfSyncronizedClients(), "Remote backup on " +tc.RemoteUser+ " updated" );
+										if( ! tc.StartTransfer( downloadNodes ) )
+										{
+											isFinished = false;
+										}
+										else
+										{
+											clientListener.SetSyncronizedClients( transferClients.Count, GetNumberOfSyncronizedClients(), "Remote backup on " +tc.RemoteUser+ " updated" );
+										}
 									}
 								}
 							}
+						}
+						catch( Exception )
+						{
+							isFinished = false;
 						}
 
 						if( !isFinished )

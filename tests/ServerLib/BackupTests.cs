@@ -15,15 +15,16 @@ namespace Tests.ServerLib
 		public ArrayList Messages = ArrayList.Synchronized( new ArrayList() );
 		public int Clients = -1;
 		public AutoResetEvent Complete = new AutoResetEvent( false );
+		public Action<string> OnMessage = s => { };
 		public void SetSyncronizedClients( int nClients, int nSyncronized, string sMessage )
 		{
 			Clients = nClients;
-			Messages.Add( sMessage );
+			StepFiletransferStatus( sMessage );
 			if( sMessage == "Transfer complete" )
 				Complete.Set();
 		}
-		public void SetFiletransferStatus( int nTotal, int nDone, string sMessage ) { Messages.Add( sMessage ); }
-		public void StepFiletransferStatus( string sMessage ) { Messages.Add( sMessage ); }
+		public void SetFiletransferStatus( int nTotal, int nDone, string sMessage ) { StepFiletransferStatus( sMessage ); }
+		public void StepFiletransferStatus( string sMessage ) { Messages.Add( sMessage ); OnMessage( sMessage ); }
 	}
 
 	[Collection( "ServerLib" )]
@@ -159,6 +160,57 @@ namespace Tests.ServerLib
 			{
 				pEngine.Close();
 			}
+		}
+
+		[Fact]
+		public void FailuresFailTheTransferAndKeepThePartnersFiles()
+		{
+			WriteToc( Entry( "notes", "plain notes" ) );
+			BackUp().Close();
+			var pClient = new TransferClient( m_pListener, "alice", "secret", "bob" );
+			Assert.True( pClient.CanTransfer() );
+			File.WriteAllText( m_sDir + "alice.xml", "<root><notes" );
+			Assert.False( pClient.StartTransfer( new ArrayList() ) );
+			Assert.True( File.Exists( Store( "notes" ) ) );
+			Assert.True( pClient.CanTransfer() );
+			File.Delete( Store( "alice" ) );
+			Assert.False( pClient.GetToc( true ) );
+			WriteToc( Entry( "notes", "plain notes" ), Entry( "diary", "dear diary" ) );
+			m_pListener.OnMessage = s => { if( s.StartsWith( "File uploaded" ) ) m_pServer.CloseServer(); };
+			Assert.False( pClient.StartTransfer( new ArrayList() ) );
+			Assert.False( pClient.IsSyncronized );
+		}
+
+		[Fact]
+		public void TheWorkerGoesOnAfterAPassThatThrows()
+		{
+			WriteToc( Entry( "notes", "plain notes" ) );
+			int nThrows = 1;
+			m_pListener.OnMessage = s => { if( s.StartsWith( "Remote backup" ) && nThrows-- > 0 ) throw new IOException( s ); };
+			var pEngine = new TransferEngine( m_pListener, "alice", "secret" );
+			try
+			{
+				pEngine.IsModified = true;
+				Assert.True( pEngine.StartTransfer( new ArrayList() ) );
+				Assert.True( SpinWait.SpinUntil( () => nThrows == 0, 30000 ) );
+				Transfer( pEngine, new ArrayList() );
+			}
+			finally
+			{
+				pEngine.Close();
+			}
+		}
+
+		[Fact]
+		public void APartnerRemovedDuringAPassLeavesTheWorkerRunning()
+		{
+			WriteToc( Entry( "notes", "plain notes" ) );
+			var pEngine = new TransferEngine( m_pListener, "alice", "secret" );
+			m_pListener.OnMessage = s => { if( s.StartsWith( "Remote backup" ) ) pEngine.RemoveUser( "bob" ); };
+			pEngine.IsModified = true;
+			Transfer( pEngine, new ArrayList() );
+			pEngine.Close();
+			Assert.Equal( 0, pEngine.AssociatedClients );
 		}
 
 		[Fact]
