@@ -7,7 +7,7 @@ namespace Assemblies.General
 	/// <summary>
 	/// Summary description for GraphicsHelpers.
 	/// </summary>
-	public partial class GraphicsHelpers
+	public class GraphicsHelpers
 	{
 		/// <summary>
 		/// Measures against a screen Graphics, so no control is needed; results are in screen
@@ -16,8 +16,7 @@ namespace Assemblies.General
 		public static SizeF MeasureString( string MeasureString, Font Font )
 		{
 			System.Drawing.Graphics pCreatingScreenGraphics = null;
-			IntPtr intPtrNull = new System.IntPtr(0); // NULL for whole screen
-			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( intPtrNull );
+			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( IntPtr.Zero ); // NULL for whole screen
 			System.Drawing.SizeF size = pCreatingScreenGraphics.MeasureString( MeasureString, Font );
 			pCreatingScreenGraphics.Dispose();
 			return size;
@@ -27,14 +26,12 @@ namespace Assemblies.General
 		/// </summary>
 		public static SizeF MeasureString( string MeasureString, string FontName, float flSize )
 		{
-			Font pFontBold = null;
+			Font pFont = null;
 			System.Drawing.Graphics pCreatingScreenGraphics = null;
-			pFontBold = null;
-			IntPtr intPtrNull = new System.IntPtr(0); // NULL for whole screen
-			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( intPtrNull );
-			pFontBold = new Font( FontName, flSize );
-			System.Drawing.SizeF size = pCreatingScreenGraphics.MeasureString( MeasureString, pFontBold );
-			pFontBold.Dispose();
+			pCreatingScreenGraphics = System.Drawing.Graphics.FromHwnd( IntPtr.Zero ); // NULL for whole screen
+			pFont = new Font( FontName, flSize );
+			System.Drawing.SizeF size = pCreatingScreenGraphics.MeasureString( MeasureString, pFont );
+			pFont.Dispose();
 			pCreatingScreenGraphics.Dispose();
 			return size;
 		}
@@ -51,17 +48,14 @@ namespace Assemblies.General
 			Color  		colour )
 		{
 			Brush   	pBrush;
-			Font    	pFontBold;
-			pFontBold 	= null;
-			pBrush 		= null;
-			pFontBold   = new Font( psFont, flSize );
-			Color		colourWork = colour;
-			pBrush	    = new SolidBrush( colourWork );
+			Font    	pFont;
+			pFont   	= new Font( psFont, flSize );
+			pBrush	    = new SolidBrush( colour );
 			PointF 		point;
-			point 		= new PointF( (float)nX, (float)nY );
-			pGraphics.DrawString( psString, pFontBold, pBrush, point );
+			point 		= new PointF( nX, nY );
+			pGraphics.DrawString( psString, pFont, pBrush, point );
 			pBrush.Dispose();
-			pFontBold.Dispose();
+			pFont.Dispose();
 		}
 		/// <summary>
 		/// Draws in black.
@@ -74,9 +68,7 @@ namespace Assemblies.General
 			int 		nX,
 			int 		nY )
 		{
-			Color colour		= System.Drawing.Color.Black;
-			Color colourWork 	= colour;
-			DrawString( pGraphics, psString, psFont, flSize, nX, nY, colourWork );
+			DrawString( pGraphics, psString, psFont, flSize, nX, nY, System.Drawing.Color.Black );
 		}
 		/// <summary>
 		/// Draws a bevel: top and left in pHighlight, right and bottom in pLolight. Lines sit on
@@ -117,8 +109,7 @@ namespace Assemblies.General
 			Point		pointStart,
 			Point		pointEnd )
 		{
-			Color colourWork = colour;
-			DrawXorLine( pGraphics, colourWork, pointStart.X, pointStart.Y, pointEnd.X, pointEnd.Y );
+			DrawXorLine( pGraphics, colour, pointStart.X, pointStart.Y, pointEnd.X, pointEnd.Y );
 		}
 		/// <summary>
 		/// Draws from the start to the end point with the XOR raster operation on the device context
