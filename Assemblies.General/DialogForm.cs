@@ -6,7 +6,7 @@ namespace Assemblies.General
 	/// <summary>
 	/// Summary description for DialogForm.
 	/// </summary>
-	public partial class DialogForm : System.Windows.Forms.Form
+	public class DialogForm : System.Windows.Forms.Form
 	{
 		public DialogForm()
 		{
@@ -37,8 +37,7 @@ namespace Assemblies.General
 		{
 			// Measured before OK and Cancel are added, so only the existing controls set the
 			// margins.
-			Rectangle controlsRectangle = FormHelpers.GetChildrenRectangle( this );
-			Rectangle bounds = controlsRectangle;
+			Rectangle bounds = FormHelpers.GetChildrenRectangle( this );
 
 			this.Controls.Add( m_pbuttonOk );
 			this.Controls.Add( m_pbuttonCancel );
@@ -50,7 +49,7 @@ namespace Assemblies.General
 			m_pbuttonCancel.Location= locationCancel;
 			Point locationOk		= new System.Drawing.Point( m_pbuttonCancel.Left - m_nButtonSeperation - m_pbuttonOk.Width, this.ClientRectangle.Bottom );
 			m_pbuttonOk.Location 	= locationOk;
-			this.Height 			= 				this.Height  + ( ( m_pbuttonOk.Height + nBottomMargin ) );
+			this.Height 			= this.Height + m_pbuttonOk.Height + nBottomMargin;
 			// Runs after the buttons are added, so they get the style too.
 			FormHelpers.SetButtonStyles( this, styleButtons );
 		}

@@ -16,7 +16,7 @@ namespace Assemblies.General
 	/// DragLine is a simple and easy to use control for stretching dotted vertical
 	/// or horizontal lines over a Control.
 	/// </summary>
-	public partial class DragLine
+	public class DragLine
 	{
 		/// <summary>
 		/// Dragging can be in an aberrant state at any time we set up the system,
