@@ -17,8 +17,6 @@ namespace Assemblies.General
 			Array aReturnValue = null;
 			Type ElementType1 = null, ElementType2 = null;
 
-			aReturnValue = null;
-
 			ElementType1 = paFirst.GetType().GetElementType();
 			ElementType2 = paSecond.GetType().GetElementType();
 			// Debug.Assert only runs in debug builds. The result always takes paFirst's element
@@ -41,8 +39,6 @@ namespace Assemblies.General
 		{
 			Array aReturnValue = null;
 			Type ElementType = null;
-
-			aReturnValue = null;
 
 			ElementType = paArray.GetType().GetElementType();
 

@@ -53,7 +53,6 @@ namespace Assemblies.General
 		{
 			Control pControl 	= null;
 			Control pContainer	= null;
-			pControl		 	= null;
 			pContainer = pSender as Control;
 			// Resizes while hidden or to zero size, such as when minimised, are skipped without
 			// updating the stored size, so restoring to the size held before minimising gives no
@@ -68,8 +67,8 @@ namespace Assemblies.General
 				{
 					// Example: width 400 to 450 gives nChangeX 50, so LEFT moves the control 50
 					// right and RIGHT widens it by 50.
-					nChangeX = (int)size.Width  - (int)m_sizeWindow.Width;
-					nChangeY = (int)size.Height - (int)m_sizeWindow.Height;
+					nChangeX = size.Width  - m_sizeWindow.Width;
+					nChangeY = size.Height - m_sizeWindow.Height;
 					m_sizeWindow = size;
 					for( int nIndex = 0; nIndex < m_paControls.Count; nIndex++ )
 					{

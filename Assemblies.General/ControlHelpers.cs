@@ -36,12 +36,9 @@ namespace Assemblies.General
 		}
 		public static void EnableRedraws( Control pControl, bool fEnable )
 		{
-			IntPtr work;
 			// Reading Handle creates the window handle if it does not exist yet.
-			work = pControl.Handle;
-			System.IntPtr intptr = work;
 			// wParam 0 stops the control redrawing and 1 lets it redraw again.
-			SendMessage( intptr, WM_SETREDRAW, new IntPtr( fEnable ? 1 : 0 ), IntPtr.Zero );
+			SendMessage( pControl.Handle, WM_SETREDRAW, new IntPtr( fEnable ? 1 : 0 ), IntPtr.Zero );
 		}
 		private const int WM_SETREDRAW = 11;
 		[DllImport( "user32.dll", EntryPoint = "SendMessageA" )]

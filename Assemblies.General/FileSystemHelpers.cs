@@ -26,7 +26,6 @@ namespace Assemblies.General
 			if (!Directory.Exists(psDirectory))
 				return null;
 
-			asFiles = null;
 			if ((!fFiles) && (!fDirectories))
 				return null;
 
@@ -39,7 +38,6 @@ namespace Assemblies.General
 				if (!fDirectories)
 					return asFiles;
 			}
-			asDirectories = null;
 			if (fDirectories)
 			{
 				asDirectories = Directory.GetDirectories(psDirectory);
@@ -66,7 +64,6 @@ namespace Assemblies.General
 			if (!Directory.Exists(psDirectory))
 				return null;
 			
-			asFiles = null;
 			if ((!fFiles) && (!fDirectories))
 				return null;
 			
@@ -78,7 +75,6 @@ namespace Assemblies.General
 				if (!fDirectories)
 					return asFiles;
 			}
-			asDirectories = null;
 			if (fDirectories)
 			{
 				asDirectories = Directory.GetDirectories(psDirectory, psWildcard);
@@ -106,13 +102,12 @@ namespace Assemblies.General
 			FileInfo pFileInfo = null;
 			bool fReturnValue = false;
 
-			pFileInfo = null;
 			pFileInfo = GetFileInfo(psPath);
 			if (pFileInfo == null)
 				return false;
 
 			// The test reads only the Directory bit of the attribute flags.
-			fReturnValue = Assemblies.General.FlagSet.IsSet((int)pFileInfo.Attributes, (long)FileAttributes.Directory);
+			fReturnValue = FlagSet.IsSet((long)pFileInfo.Attributes, (long)FileAttributes.Directory);
 
 			return fReturnValue;
 		}
@@ -125,13 +120,11 @@ namespace Assemblies.General
 		private static void StripDirectories(string[] psFiles)
 		{
 			int nIndex = 0;
-			string sFile = null;
 			// Rewrites the caller's array in place, keeping only the part after the last directory
 			// separator in each entry.
 			for (nIndex = 0; nIndex < psFiles.Length; nIndex++)
 			{
-				sFile = (psFiles[nIndex] as string);
-				psFiles[nIndex] = Path.GetFileName(sFile);
+				psFiles[nIndex] = Path.GetFileName(psFiles[nIndex]);
 			}
 		}
 
@@ -142,8 +135,6 @@ namespace Assemblies.General
 		private static FileInfo GetFileInfo(string psPath)
 		{
 			FileInfo pFileInfo = null;
-			FileInfo pReturnValue = null;
-			pReturnValue = null;
 			try
 			{
 				pFileInfo = new FileInfo(psPath);
@@ -155,9 +146,8 @@ namespace Assemblies.General
 
 			if (!pFileInfo.Exists && !Directory.Exists(psPath))
 				return null;
-			pReturnValue = pFileInfo;
 
-			return pReturnValue;
+			return pFileInfo;
 		}
 	}
 }

@@ -10,13 +10,11 @@ namespace Assemblies.General
 		/// </summary>
 		public static bool IsSet( long nFlags, long nFlag )
 		{
-			int nResult = ( nFlags & nFlag ) != 0 ? 1 : 0;
-			return nResult != 0;
+			return ( nFlags & nFlag ) != 0;
 		}
 		public static long Set( long nFlags, long nFlag )
 		{
-			long nResult = ( nFlags | nFlag );
-			return nResult;
+			return nFlags | nFlag;
 		}
 		private FlagSet()
 		{

@@ -37,8 +37,7 @@ namespace Assemblies.General
 			// pControl is non-null only when the loop broke on a match.
 			if( pControl != null )
 			{
-				Form pMdiContainer = pParentForm;
-				return pMdiContainer;
+				return pParentForm;
 			} else {
 				return null;
 			}
@@ -68,8 +67,7 @@ namespace Assemblies.General
 			}
 			if( pControl != null )
 			{
-				Form pTopForm = pParentForm;
-				return pTopForm;
+				return pParentForm;
 			} else {
 				return null;
 			}
@@ -80,17 +78,14 @@ namespace Assemblies.General
 		/// </summary>
 		public static Rectangle GetChildrenRectangle( Control pControl )
 		{
-			Rectangle bounds;
-			bounds = new System.Drawing.Rectangle( 0, 0, 0, 0 );
+			Rectangle bounds = new System.Drawing.Rectangle( 0, 0, 0, 0 );
 			int nChildren = pControl.Controls.Count;
 			for( int nIndex = 0; nIndex < nChildren; nIndex++ )
 			{
-				Control pChild = pControl.Controls[ nIndex ] as Control;
+				Control pChild = pControl.Controls[ nIndex ];
 				if( pChild != null )
 				{
-					Rectangle ourBounds		= pChild.Bounds;
-					Rectangle unionBounds 	= Rectangle.Union( bounds, ourBounds );
-					bounds = unionBounds;
+					bounds = Rectangle.Union( bounds, pChild.Bounds );
 				}
 			}
 			return bounds;
@@ -105,11 +100,10 @@ namespace Assemblies.General
             Control   pControlNext  = null; 
             GroupBox  pGroupBox     = null;
             Button    pButton       = null;
-            pGroupBox               = null;
             int nControls           = pControl.Controls.Count;
             for( nIndex = 0; nIndex < nControls; nIndex++ )
             {
-                pControlNext = pControl.Controls[ nIndex ] as Control;
+                pControlNext = pControl.Controls[ nIndex ];
                 if( pControlNext.Controls.Count > 0 )
                 {
                     SetButtonStyles( pControlNext, style );

@@ -15,14 +15,12 @@ namespace Assemblies.General
 		public static string GetItemText( ListBox ListBox, long nItem )
 		{
 			// It is an error to request text from an item that does not exist.  
-			ListBox.ObjectCollection pObjects = null;
-			pObjects = ListBox.Items;
+			ListBox.ObjectCollection pObjects = ListBox.Items;
 			if( pObjects == null || nItem < 0 || nItem >= pObjects.Count )
 			{
 				return "";
 			}
-			string itemText = ( ( System.Windows.Forms.ListControl ) ListBox ).GetItemText( pObjects[ (int)nItem ] );
-			return itemText;
+			return ListBox.GetItemText( pObjects[ (int)nItem ] );
 		}
 		private	ListBoxHelpers()
 		{

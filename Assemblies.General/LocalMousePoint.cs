@@ -13,9 +13,7 @@ namespace Assemblies.General
 		/// </summary>
 		public static System.Drawing.Point Get( System.Windows.Forms.Control pControl )
 		{
-			System.Drawing.Point pointWork = Cursor.Position;
-			System.Drawing.Point point = pControl.PointToClient( pointWork );
-			return point;
+			return pControl.PointToClient( Cursor.Position );
 		}
 	}
 }

@@ -13,8 +13,7 @@ namespace Assemblies.General
 		/// </summary>
 		public static Point Get( MouseEventArgs pArgs )
 		{
-			Point point = new System.Drawing.Point( pArgs.X, pArgs.Y );
-			return point;
+			return new System.Drawing.Point( pArgs.X, pArgs.Y );
 		}
 	}
 }

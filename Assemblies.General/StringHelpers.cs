@@ -34,8 +34,7 @@ namespace Assemblies.General
 		public static string[] Split( string sString, char cDelimiter ) 
 		{
 			int nStart = 0;
-			ArrayList psReturn = null;
-			psReturn = new ArrayList();
+			ArrayList psReturn = new ArrayList();
 			int nPos = sString.IndexOf( cDelimiter, nStart );
 			while( nPos >= 0 && nStart < sString.Length )
 			{
@@ -60,15 +59,13 @@ namespace Assemblies.General
 			{
 				psReturn.Add( sString.Substring( nStart ) );
 			}
-			Array returnArray = psReturn.ToArray( typeof( string ) ); 
-			return (string[])returnArray;
+			return (string[])psReturn.ToArray( typeof( string ) );
 		}
 		public static string BuildFromArray( 
 			ArrayList	papsStrings,
 			string		psDelimiter )
 		{
-			string psReturn = BuildFromArray( papsStrings, 0, papsStrings.Count, psDelimiter );
-			return psReturn;
+			return BuildFromArray( papsStrings, 0, papsStrings.Count, psDelimiter );
 		}
 		/// <summary>
 		/// A count past the end is cut to the list length: "a","b","c" from 1 with count 5 gives
@@ -80,8 +77,7 @@ namespace Assemblies.General
 			int			nCount,
 			string		psDelimiter )
 		{
-			StringBuilder psReturn = null;
-			psReturn = new StringBuilder();
+			StringBuilder psReturn = new StringBuilder();
 			int nLast = Math.Min( nStart + nCount, papsStrings.Count );
 			for( int nIndex = nStart; nIndex < nLast; nIndex++ )
 			{
@@ -97,8 +93,7 @@ namespace Assemblies.General
 			string[]	apsStrings,
 			string		psDelimiter )
 		{
-			string psReturn = BuildFromArray( apsStrings, 0, apsStrings.Length, psDelimiter );
-			return psReturn;
+			return BuildFromArray( apsStrings, 0, apsStrings.Length, psDelimiter );
 		}
 		public static string BuildFromArray( 
 			string[]	apsStrings,
@@ -106,8 +101,7 @@ namespace Assemblies.General
 			int			nCount,
 			string		psDelimiter )
 		{
-			StringBuilder psReturn = null;
-			psReturn = new StringBuilder();
+			StringBuilder psReturn = new StringBuilder();
 			int nLast = Math.Min( nStart + nCount, apsStrings.Length );
 			for( int nIndex = nStart; nIndex < nLast; nIndex++ )
 			{
@@ -123,8 +117,7 @@ namespace Assemblies.General
 			ArrayList	papsStrings,
 			char cDelimiter )
 		{
-			string psReturn = BuildFromArray( papsStrings, 0, papsStrings.Count, cDelimiter );
-			return psReturn;
+			return BuildFromArray( papsStrings, 0, papsStrings.Count, cDelimiter );
 		}
 		public static string BuildFromArray( 
 			ArrayList	papsStrings,
@@ -132,8 +125,7 @@ namespace Assemblies.General
 			int			nCount,
 			char cDelimiter )
 		{
-			StringBuilder psReturn = null;
-			psReturn = new StringBuilder();
+			StringBuilder psReturn = new StringBuilder();
 			int nLast = Math.Min( nStart + nCount, papsStrings.Count );
 			for( int nIndex = nStart; nIndex < nLast; nIndex++ )
 			{
@@ -149,8 +141,7 @@ namespace Assemblies.General
 			string[]	apsStrings,
 			char cDelimiter )
 		{
-			string psReturn = BuildFromArray( apsStrings, 0, apsStrings.Length, cDelimiter );
-			return psReturn;
+			return BuildFromArray( apsStrings, 0, apsStrings.Length, cDelimiter );
 		}
 		public static string BuildFromArray( 
 			string[]	apsStrings,
@@ -158,8 +149,7 @@ namespace Assemblies.General
 			int			nCount,
 			char cDelimiter )
 		{
-			StringBuilder psReturn = null;
-			psReturn = new StringBuilder();
+			StringBuilder psReturn = new StringBuilder();
 			int nLast = Math.Min( nStart + nCount, apsStrings.Length );
 			for( int nIndex = nStart; nIndex < nLast; nIndex++ )
 			{

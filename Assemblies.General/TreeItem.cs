@@ -163,11 +163,8 @@ namespace Assemblies.General
 		{
 		get
 			{
-				TreeItem pTreeItem = null;
-				ArrayList pacContents = null;
-				pTreeItem	= null;
-				pacContents = new ArrayList();
-				pTreeItem = m_pFirstChild;
+				ArrayList pacContents = new ArrayList();
+				TreeItem pTreeItem = m_pFirstChild;
 				while( pTreeItem != null )
 				{
 					pacContents.Add( pTreeItem );
