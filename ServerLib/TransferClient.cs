@@ -130,11 +130,6 @@ namespace ServerLib
 				reader.ValidationType = ValidationType.DTD;  
 				xmlDoc.Load(reader);
 			}
-			catch(Exception e)
-			{
-				e.ToString();
-				throw;
-			}
 			finally
 			{
 				if( reader != null )

@@ -135,11 +135,10 @@ namespace ServerLib
 			{
 				transferClients = new ArrayList();
 				// setup a timer to retry later, so the pairing is picked up once partners become available
-				TimerCallback tc = new TimerCallback( TimerCheckUserPairs );
 				// This is a one-shot timer because its period is Timeout.Infinite. It fires once
 				// after 1,000,000 ms, about 16.7 minutes, and only retries setup if there are
 				// still no clients.
-				timer = new Timer( tc, null, 1000000, Timeout.Infinite );
+				timer = new Timer( new TimerCallback( TimerCheckUserPairs ), null, 1000000, Timeout.Infinite );
 				return false;
 			}
 
